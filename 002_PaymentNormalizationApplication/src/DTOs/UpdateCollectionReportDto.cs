@@ -1,0 +1,11 @@
+namespace PaymentNormalization.Application.Dtos
+{
+    public class UpdateCollectionReportDto
+    {
+        public int MessageId { get; set; }
+        /// <summary>
+        /// Starts empty rather than null, though callers may still assign null.
+        /// </summary>
+        public string Message { get; set; } = string.Empty;
+    }
+}
