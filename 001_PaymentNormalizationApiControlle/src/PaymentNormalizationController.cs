@@ -282,7 +282,7 @@ namespace PaymentNormalization.Api.Controllers
             };
 
             var response = await Mediator.Send(home);
-            return Ok(home);
+            return Ok(response);
 
         }
 
@@ -312,7 +312,7 @@ namespace PaymentNormalization.Api.Controllers
 
             };
             var response = await Mediator.Send(revenuesCommand);
-            return Ok(revenuesCommand);
+            return Ok(response);
         }
 
         [HttpGet("user/platformUsers")]
@@ -341,7 +341,7 @@ namespace PaymentNormalization.Api.Controllers
                 Username = request.Username
             };
             var response = await Mediator.Send(revenuesCommand);
-            return Ok(revenuesCommand);
+            return Ok(response);
         }
 
         [HttpGet("getNormalizedpayment")]
@@ -394,7 +394,7 @@ namespace PaymentNormalization.Api.Controllers
         public async Task<IActionResult> ProcessPeriodicTransactionAsync([FromBody] List<PaymentPeriodDto> paymentPeriods)
         {
             var serviceUserDto = HttpContext.Request.Headers["PN-UI"];
-            if (serviceUserDto.ToString() == null)
+            if (string.IsNullOrEmpty(serviceUserDto.ToString()))
             {
                 return BadRequest("Invalid payer parameters");
             }

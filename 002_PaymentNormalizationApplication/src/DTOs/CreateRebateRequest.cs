@@ -29,4 +29,15 @@ namespace PaymentNormalization.Application.Dtos
         public string DocumentName { get; set; }
         public string DocumentType { get; set; }
     }
+
+    public class RebateResponseModel
+    {
+        public long RebateId { get; set; }
+        public long PeriodicNormalizationRequestDetailsId { get; set; }
+        public string TaxAgentName { get; set; }
+        public string PayerUtin { get; set; }
+        public decimal ProposedAmount { get; set; }
+        public string Reason { get; set; }
+        public bool? IsApproved { get; set; }
+    }
 }

@@ -40,4 +40,13 @@ namespace PaymentNormalization.Application.Enums
         MerchantAGAuthorizer = 8,
         MerchantSupervisor = 9
     }
+
+    /// <summary>
+    /// DA is Direct Assessment, AG is Agent.
+    /// </summary>
+    public enum PayerType
+    {
+        DA = 1,
+        AG = 2
+    }
 }

@@ -3,7 +3,6 @@ using PaymentNormalization.Application.Command;
 using PaymentNormalization.Application.Dtos;
 using PaymentNormalization.Application.Dtos.User;
 using PaymentNormalization.Application.Enums;
-using PaymentNormalization.Application.Interfaces.Repositories;
 using PaymentNormalization.Application.Queries;
 using PaymentNormalization.Domain.Entities;
 
@@ -41,15 +40,15 @@ namespace Core.PaymentNormalization.Application.Interfaces
         Task<IQueryable<NormalisationRequestDto>> GetNormalisationRequestForApprovalForAGPayersAsync();
         Task<IQueryable> GetAllPlatFormUsersAsync(GetPlatformUserQuery request, CancellationToken cancellation);
         Task<List<UserRole>> GetUserRoleAsync();
-        Task<List<CollectionReportModel>> GetNormalizedPaymentAsync(GetNormalisationRequestQuery request, CancellationToken cancellation);
+        Task<List<CollectionReport>> GetNormalizedPaymentAsync(GetNormalisationRequestQuery request, CancellationToken cancellation);
         /// <summary>
         /// Dates are passed as strings, so their format must match what the implementation parses.
         /// </summary>
         Task<List<CollectionReportModelDto>> GetPaymentNormalizationWithoutPeriodAsync(string _merchantCode, string _revenueCode, string startDate, string endDate);
         Task<List<UnNormalizedPaymentReportDto>> GetUnNormalizedPaymentWithDateAsync(string startDate, string endDate);
-        Task<List<CollectionReporDto>> GetNormalizedpaymentByPayRefNoListAsync(string payaUtin);
+        Task<List<CollectionReportDto>> GetNormalizedpaymentByPayRefNoListAsync(string payaUtin);
         Task<List<Datum>> GetTaxAgentListAsync();
-        Task<List<CollectionReportModel>> GetSelectedPaymentDetailsListAsync(string payRef);
+        Task<List<CollectionReport>> GetSelectedPaymentDetailsListAsync(string payRef);
         /// <summary>
         /// This overload takes a payment reference and yields periods; the overload below takes
         /// those periods back with the acting user and processes them.
@@ -82,7 +81,7 @@ namespace Core.PaymentNormalization.Application.Interfaces
         Task<List<CollectionReportModelDto>> GetPaymentNormalizationWithoutPeriod(string startDate, string endDate);
         Task<List<CollectionReport>> GetNormalizedpaymentByPayRefNoList(string payerUtin, string startDate, string endDate);
         Task<List<CollectionReport>> GetSelectedPaymentDetailsList(string paymentRef);
-        Task<MessageClass> ProcessPeriodicTransactionAsync(List<PaymentPeriodDto> paymentPeriods, ServiceUserInfo userInfo);
+        Task<UpdateCollectionReportDto> ProcessPeriodicTransactionAsync(List<PaymentPeriodDto> paymentPeriods, ServiceUserInfo userInfo);
         Task<List<NormalisationRequestDto>> GetPendingNormalizationRequestList();
         Task<List<NormalisationRequestDto>> GetNormalisationRequestForApprovalForAGPayers();
         Task<List<NormalisationRequestDto>> GetNormalisationRequestForApprovalForDAPayers();

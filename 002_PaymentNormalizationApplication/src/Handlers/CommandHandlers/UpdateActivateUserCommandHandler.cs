@@ -1,0 +1,26 @@
+using Core.PaymentNormalization.Application.Application;
+using Core.PaymentNormalization.Application.Interfaces;
+using Core.PaymentNormalization.Application.Wrappers;
+using MiLib.Domain;
+using PaymentNormalization.Application.Command;
+
+namespace PaymentNormalization.Application.Handlers.CommandHandlers
+{
+    /// <summary>
+    /// Like the other user commands, answers an empty Response whatever the manager did.
+    /// </summary>
+    public class UpdateActivateUserCommandHandler : IHandlerWrapper<UpdateActivateUserCommand, IMiLibResponseStatusDto>
+    {
+        private readonly IEntityManager _entityManager;
+        public UpdateActivateUserCommandHandler(IEntityManager entityManager)
+        {
+            _entityManager = entityManager;
+        }
+
+        public async Task<Response<IMiLibResponseStatusDto>> Handle(UpdateActivateUserCommand request, CancellationToken cancellationToken)
+        {
+            await _entityManager.PostToActivateUserAsync(request, cancellationToken);
+            return new Response<IMiLibResponseStatusDto>();
+        }
+    }
+}
