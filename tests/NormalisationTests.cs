@@ -137,7 +137,7 @@ namespace PaymentNormalization.Tests
             Assert.Equal([da[0].NormalisationRequestId, ag.NormalisationRequestId], await Report("", "pending"));
             Assert.Equal([da[1].NormalisationRequestId], await Report("", "false"));
             Assert.Empty(await Report("", "true"));
-            Assert.Empty((await api.Get<LoadResult<PayerNormalizedRequestStatusDto>>($"Get_Normalized_Report_Payments?endDate={DateTime.Today.AddDays(-1):d}")).Data.Where(request => request.MerchantCode == merchant));
+            Assert.DoesNotContain((await api.Get<LoadResult<PayerNormalizedRequestStatusDto>>($"Get_Normalized_Report_Payments?endDate={DateTime.Today.AddDays(-1):d}")).Data, request => request.MerchantCode == merchant);
         }
     }
 }
