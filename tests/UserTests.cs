@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using PaymentNormalization.Application.Dtos.User;
@@ -16,10 +17,12 @@ namespace PaymentNormalization.Tests
             return admin;
         }
 
+        private Task<HttpResponseMessage> PostUser(string createdBy, string email, bool isNewUser = true, string firstName = "Ann") =>
+            api.Post("user/create", new { createdBy, email, revenueCode = "R100", firstName, lastName = "Lee", roleId = 7, isNewUser });
+
         private async Task<UserSettings> CreateUser(string createdBy, string email, bool isNewUser = true, string firstName = "Ann")
         {
-            var response = await api.Post("user/create", new { createdBy, email, revenueCode = "R100", firstName, lastName = "Lee", roleId = 7, isNewUser });
-            response.EnsureSuccessStatusCode();
+            (await PostUser(createdBy, email, isNewUser, firstName)).EnsureSuccessStatusCode();
             return await api.Get<UserSettings>("get-User-Service-Info-Object?Username=" + email);
         }
 
@@ -42,7 +45,7 @@ namespace PaymentNormalization.Tests
             var email = ApiFixture.NewCode();
             var first = await CreateUser(admin.Username, email);
 
-            await CreateUser(admin.Username, email, firstName: "Other");
+            Assert.Equal(HttpStatusCode.BadRequest, (await PostUser(admin.Username, email, firstName: "Other")).StatusCode);
             Assert.Equal(1, api.Use(db => db.PlatformUsers.Count(user => user.Email == email)));
             Assert.Equal("Ann", api.Use(db => db.PlatformUsers.Find(first.UserId)).FirstName);
 
@@ -72,7 +75,7 @@ namespace PaymentNormalization.Tests
         }
 
         [Fact]
-        public async Task ResetPassword_ClearsThePassword_AndUnlocks()
+        public async Task ResetPassword_ClearsThePassword_AndUnlocks_AndRefusesAnUnknownUser()
         {
             var admin = SeedAdmin(ApiFixture.NewCode());
             api.Use(db => { var user = db.PlatformUsers.Find(admin.UserId); user.LockoutEnabled = true; user.AccessFailedCount = 5; user.LockoutDate = DateTime.Now; return db.SaveChanges(); });
@@ -81,16 +84,18 @@ namespace PaymentNormalization.Tests
 
             var reset = api.Use(db => db.PlatformUsers.Find(admin.UserId));
             Assert.Equal((null, false, 0, false, null), (reset.PasswordHash, reset.IsSetPassword, reset.AccessFailedCount, reset.LockoutEnabled, reset.LockoutDate));
+            Assert.Equal(HttpStatusCode.BadRequest, (await api.Post("user/resetPassword", new { userId = -1 })).StatusCode);
         }
 
         [Fact]
-        public async Task ActivatedUser_MakesTheUserActive()
+        public async Task ActivatedUser_MakesTheUserActive_AndRefusesAnUnknownUser()
         {
             var user = await CreateUser(SeedAdmin(ApiFixture.NewCode()).Username, ApiFixture.NewCode());
 
             (await api.Post("user/activatedUser", new { userId = user.UserId })).EnsureSuccessStatusCode();
 
             Assert.True(api.Use(db => db.PlatformUsers.Find(user.UserId)).IsActive);
+            Assert.Equal(HttpStatusCode.BadRequest, (await api.Post("user/activatedUser", new { userId = -1 })).StatusCode);
         }
 
         [Fact]

@@ -224,7 +224,7 @@ namespace PaymentNormalization.Api.Controllers
                 IsNewUser = request.IsNewUser,
             };
             var response = await Mediator.Send(updateUser);
-            return Ok(updateUser);
+            return response.Succeeded ? Ok(response) : BadRequest(response);
         }
 
 
@@ -244,7 +244,7 @@ namespace PaymentNormalization.Api.Controllers
                 userId = request.userId
             };
             var response = await Mediator.Send(updatePost);
-            return Ok(updatePost);
+            return response.Succeeded ? Ok(response) : BadRequest(response);
 
         }
 
@@ -257,7 +257,7 @@ namespace PaymentNormalization.Api.Controllers
                 userId = request.userId
             };
             var response = await Mediator.Send(updateeaceive);
-            return Ok(updateeaceive);
+            return response.Succeeded ? Ok(response) : BadRequest(response);
 
         }
 
@@ -299,7 +299,7 @@ namespace PaymentNormalization.Api.Controllers
                 PaymentAmount = request.PaymentAmount,
                 PaymentName = request.PaymentName,
                 PaymentDate = request.PaymentDate,
-                RevenueCode = request.MerchantCode,
+                RevenueCode = request.RevenueCode,
                 RevenueName = request.RevenueName,
                 RequestedBy = request.RequestedBy,
                 RequestedDate = request.RequestedDate,

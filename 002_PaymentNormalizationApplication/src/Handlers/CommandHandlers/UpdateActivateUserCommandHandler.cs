@@ -7,7 +7,7 @@ using PaymentNormalization.Application.Command;
 namespace PaymentNormalization.Application.Handlers.CommandHandlers
 {
     /// <summary>
-    /// Like the other user commands, answers an empty Response whatever the manager did.
+    /// Like the other user commands, passes on whether the manager did it.
     /// </summary>
     public class UpdateActivateUserCommandHandler : IHandlerWrapper<UpdateActivateUserCommand, IMiLibResponseStatusDto>
     {
@@ -19,8 +19,8 @@ namespace PaymentNormalization.Application.Handlers.CommandHandlers
 
         public async Task<Response<IMiLibResponseStatusDto>> Handle(UpdateActivateUserCommand request, CancellationToken cancellationToken)
         {
-            await _entityManager.PostToActivateUserAsync(request, cancellationToken);
-            return new Response<IMiLibResponseStatusDto>();
+            var status = await _entityManager.PostToActivateUserAsync(request, cancellationToken);
+            return new Response<IMiLibResponseStatusDto> { Succeeded = status.StatusCode == "00", Message = status.StatusMessage };
         }
     }
 }

@@ -21,11 +21,9 @@ namespace PaymentNormalization.Application.Handlers.CommandHandlers
 
         public async Task<Response<IMiLibResponseStatusDto>> Handle(UpdatePostResetCommand request, CancellationToken cancellationToken)
         {
-            // Any result from the reset is not read. Only a thrown exception changes what the
-            // caller sees.
-            await _entityManager.PostResetPasswordAsync(request, cancellationToken);
-            // Always a new Response with no data set, whatever the reset did.
-            return new Response<IMiLibResponseStatusDto>();
+            // The reset's status says whether it was done; its message is passed on.
+            var status = await _entityManager.PostResetPasswordAsync(request, cancellationToken);
+            return new Response<IMiLibResponseStatusDto> { Succeeded = status.StatusCode == "00", Message = status.StatusMessage };
         }
     }
 }

@@ -21,11 +21,9 @@ namespace PaymentNormalization.Application.Handlers.CommandHandlers
 
         public async Task<Response<IMiLibResponseStatusDto>> Handle(UpdateUserCommand request, CancellationToken cancellationToken)
         {
-            // Any result of the call is not read. Only a thrown exception changes what the caller
-            // sees.
-            await _entityManager.ProcessCreateUserDataAsync(request, cancellationToken);
-            // Always a new Response with no data set.
-            return new Response<IMiLibResponseStatusDto>();
+            // The manager's status says whether the user was saved; its message is passed on.
+            var status = await _entityManager.ProcessCreateUserDataAsync(request, cancellationToken);
+            return new Response<IMiLibResponseStatusDto> { Succeeded = status.StatusCode == "00", Message = status.StatusMessage };
         }
     }
 }
