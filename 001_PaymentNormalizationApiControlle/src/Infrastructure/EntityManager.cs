@@ -83,7 +83,7 @@ namespace Infrastructure.PaymentNormalization.Persistence
                 user.RoleId = request.RoleId;
             }
             await _context.SaveChangesAsync(cancellationToken);
-            return Status("00", "Saved");
+            return Status(ResponseStatusEntity.SuccessCode, "Saved");
         }
 
         public Task<ResponseStatusEntity> PostResetPasswordAsync(UpdatePostResetCommand request, CancellationToken cancellationtoken) =>
@@ -108,7 +108,7 @@ namespace Infrastructure.PaymentNormalization.Persistence
             if (user == null) return Status("01", $"User {userId} was not found");
             change(user);
             await _context.SaveChangesAsync(cancellationToken);
-            return Status("00", "Saved");
+            return Status(ResponseStatusEntity.SuccessCode, "Saved");
         }
 
         private static ResponseStatusEntity Status(string code, string message) => new() { StatusCode = code, StatusMessage = message };

@@ -20,7 +20,7 @@ namespace PaymentNormalization.Application.Handlers.CommandHandlers
         public async Task<Response<IMiLibResponseStatusDto>> Handle(UpdateActivateUserCommand request, CancellationToken cancellationToken)
         {
             var status = await _entityManager.PostToActivateUserAsync(request, cancellationToken);
-            return new Response<IMiLibResponseStatusDto> { Succeeded = status.StatusCode == "00", Message = status.StatusMessage };
+            return new Response<IMiLibResponseStatusDto>(status);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace PaymentNormalization.Application.Handlers.CommandHandlers
         {
             // The reset's status says whether it was done; its message is passed on.
             var status = await _entityManager.PostResetPasswordAsync(request, cancellationToken);
-            return new Response<IMiLibResponseStatusDto> { Succeeded = status.StatusCode == "00", Message = status.StatusMessage };
+            return new Response<IMiLibResponseStatusDto>(status);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace PaymentNormalization.Application.Handlers.CommandHandlers
         {
             // The manager's status says whether the user was saved; its message is passed on.
             var status = await _entityManager.ProcessCreateUserDataAsync(request, cancellationToken);
-            return new Response<IMiLibResponseStatusDto> { Succeeded = status.StatusCode == "00", Message = status.StatusMessage };
+            return new Response<IMiLibResponseStatusDto>(status);
         }
     }
 }

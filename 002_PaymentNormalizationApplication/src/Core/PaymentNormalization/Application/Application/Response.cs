@@ -3,7 +3,8 @@ using PaymentNormalization.Application.Interfaces;
 namespace Core.PaymentNormalization.Application.Application
 {
     /// <summary>
-    /// Built with data it has succeeded; built empty, or with only a Message, it has not.
+    /// Built with data it has succeeded; built empty, or with only a Message, it has not; built from a
+    /// status, it has when the status code is ResponseStatusEntity.SuccessCode.
     /// </summary>
     public class Response<T>
     {
@@ -18,6 +19,12 @@ namespace Core.PaymentNormalization.Application.Application
             Message = message;
         }
 
+        public Response(ResponseStatusEntity status)
+        {
+            Succeeded = status.StatusCode == ResponseStatusEntity.SuccessCode;
+            Message = status.StatusMessage;
+        }
+
         public bool Succeeded { get; set; }
         public string Message { get; set; }
         public T Data { get; set; }
@@ -25,6 +32,8 @@ namespace Core.PaymentNormalization.Application.Application
 
     public class ResponseStatusEntity : IResponseStatusDto
     {
+        public const string SuccessCode = "00";
+
         public string StatusCode { get; set; }
         public string StatusMessage { get; set; }
     }
