@@ -40,13 +40,13 @@ namespace PaymentNormalization.Tests
             var created = await manager.CreateDefaulterRebate(new CreateRebateRequest { PeriodicNormalizationRequestDetailsId = detailsId, PayerUtin = "U-1", ProposedAmount = 10, Documents = [new RebateDocumentRequestDto { DocumentName = "notice.pdf" }] });
             var rebateId = long.Parse(created.Data);
 
-            Assert.Contains((await manager.GetAllPendindRebateRequest()).Data, rebate => rebate.RebateId == rebateId);
+            Assert.Contains((await manager.GetAllPendingRebateRequest()).Data, rebate => rebate.RebateId == rebateId);
             Assert.Single((await manager.GetRebateRequestDocumentsByRebateId(rebateId)).Data);
             Assert.False((await manager.VerifyDemandNoticeCanRebate(detailsId)).Data);
 
             await manager.ApproveDefaulterRebate(rebateId, false);
             Assert.Contains((await manager.GetAllRebateRequest(RebateStatusEnum.Dissapproved)).Data, rebate => rebate.RebateId == rebateId);
-            Assert.DoesNotContain((await manager.GetAllPendindRebateRequest()).Data, rebate => rebate.RebateId == rebateId);
+            Assert.DoesNotContain((await manager.GetAllPendingRebateRequest()).Data, rebate => rebate.RebateId == rebateId);
             Assert.True((await manager.VerifyDemandNoticeCanRebate(detailsId)).Data);
         }
     }

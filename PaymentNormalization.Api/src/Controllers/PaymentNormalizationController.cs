@@ -77,11 +77,11 @@ namespace PaymentNormalization.Api.Controllers
         [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
         [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
-        public async Task<IActionResult> processPeriodicDenormaliztionTransaction(long periodicNormId)
+        public async Task<IActionResult> processPeriodicDenormalizationTransaction(long periodicNormId)
         {
 
-            var paymentLists = _entityManager.ProcessPeriodicDenormalization(periodicNormId);
-            return Ok(paymentLists);
+            var changedRows = _entityManager.ProcessPeriodicDenormalization(periodicNormId);
+            return Ok(changedRows);
         }
 
         [HttpGet("Get_Periodic_Normalized_Payments")]
@@ -122,7 +122,7 @@ namespace PaymentNormalization.Api.Controllers
         [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
         [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
-        public async Task<IActionResult> GetPeriodicNormalizationRequestsList(DataSourceLoadOptions loadOptions, string periodId)
+        public async Task<IActionResult> GetPeriodicNormalizationRequestDetailsList(DataSourceLoadOptions loadOptions, string periodId)
         {
             var paymentLists = await _entityManager.GetPeriodicNormalizationRequestDetailsLists(periodId);
             var dataLists = paymentLists;
@@ -158,7 +158,7 @@ namespace PaymentNormalization.Api.Controllers
         [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
         [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
-        public async Task<IActionResult> getpayertyper(DataSourceLoadOptions loadOptions)
+        public async Task<IActionResult> getpayertypes(DataSourceLoadOptions loadOptions)
         {
             List<PaymentNormalization.Application.Dtos.User.NameValue<int>> nameValue = _entityManager.GetPayerTypes();
 
@@ -175,7 +175,7 @@ namespace PaymentNormalization.Api.Controllers
         [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
         [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
-        public async Task<IActionResult> getuserservicesinfroobject(string Username)
+        public async Task<IActionResult> getuserserviceinfoobject(string Username)
         {
             PaymentNormalization.Application.Dtos.User.UserSettings userSettings = _entityManager.GetUserSettings(Username);
             return Ok(userSettings);
@@ -252,19 +252,19 @@ namespace PaymentNormalization.Api.Controllers
         [HttpPost("user/activatedUser")]
         public async Task<IActionResult> PostToActivateUserAsync(Application.Command.UpdateActivateUserCommand request, CancellationToken cancellation)
         {
-            PaymentNormalization.Application.Command.UpdateActivateUserCommand updateeaceive = new Application.Command.UpdateActivateUserCommand
+            PaymentNormalization.Application.Command.UpdateActivateUserCommand activateUser = new Application.Command.UpdateActivateUserCommand
             {
                 userId = request.userId
             };
-            var response = await Mediator.Send(updateeaceive);
+            var response = await Mediator.Send(activateUser);
             return response.Succeeded ? Ok(response) : BadRequest(response);
 
         }
 
         [HttpPost("user/userAssignedRevenues")]
-        public async Task<IActionResult> PostToUserAssignedRevenueAsync(Application.Command.UpdateuUserAssignedRevenuesCommand request, CancellationToken cancellation)
+        public async Task<IActionResult> PostToUserAssignedRevenueAsync(Application.Command.UpdateUserAssignedRevenuesCommand request, CancellationToken cancellation)
         {
-            PaymentNormalization.Application.Command.UpdateuUserAssignedRevenuesCommand revenuesCommand = new Application.Command.UpdateuUserAssignedRevenuesCommand
+            PaymentNormalization.Application.Command.UpdateUserAssignedRevenuesCommand revenuesCommand = new Application.Command.UpdateUserAssignedRevenuesCommand
             {
                 userId = request.userId
             };
@@ -289,7 +289,7 @@ namespace PaymentNormalization.Api.Controllers
         [HttpGet("payment/approveDA")]
         public async Task<IActionResult> GetNormalisationRequestForApprovalForDAPayersAsync([FromQuery] Application.Queries.GetNormalisationRequestQuery request, CancellationToken cancellation)
         {
-            PaymentNormalization.Application.Queries.GetNormalisationRequestQuery revenuesCommand = new Application.Queries.GetNormalisationRequestQuery
+            PaymentNormalization.Application.Queries.GetNormalisationRequestQuery normalisationRequestQuery = new Application.Queries.GetNormalisationRequestQuery
             {
                 NormalisationRequestId = request.NormalisationRequestId,
                 MerchantCode = request.MerchantCode,
@@ -311,14 +311,14 @@ namespace PaymentNormalization.Api.Controllers
                 TransactionId = request.TransactionId
 
             };
-            var response = await Mediator.Send(revenuesCommand);
+            var response = await Mediator.Send(normalisationRequestQuery);
             return Ok(response);
         }
 
         [HttpGet("user/platformUsers")]
         public async Task<IActionResult> GetAllPlatFormUsersAsync([FromQuery] Application.Queries.GetPlatformUserQuery request, CancellationToken cancellation)
         {
-            PaymentNormalization.Application.Queries.GetPlatformUserQuery revenuesCommand = new Application.Queries.GetPlatformUserQuery
+            PaymentNormalization.Application.Queries.GetPlatformUserQuery platformUserQuery = new Application.Queries.GetPlatformUserQuery
             {
                 AccessFailedCount = request.AccessFailedCount,
                 ActivationTypeId = request.ActivationTypeId,
@@ -340,7 +340,7 @@ namespace PaymentNormalization.Api.Controllers
                 UserId = request.UserId,
                 Username = request.Username
             };
-            var response = await Mediator.Send(revenuesCommand);
+            var response = await Mediator.Send(platformUserQuery);
             return Ok(response);
         }
 
@@ -461,8 +461,8 @@ namespace PaymentNormalization.Api.Controllers
                 return BadRequest("Invalid approval status parameters");
             }
 
-            var isParseSucccess = bool.TryParse(isApprovedDto, out bool isApproved);
-            if (!isParseSucccess)
+            var isParseSuccess = bool.TryParse(isApprovedDto, out bool isApproved);
+            if (!isParseSuccess)
             {
                 return BadRequest("unknown payment parameters");
             }

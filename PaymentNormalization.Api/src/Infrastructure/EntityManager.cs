@@ -33,7 +33,7 @@ namespace Infrastructure.PaymentNormalization.Persistence
         public List<NameValue<string>> GetUserRevenues(long userId) =>
             RevenueCodes(userId).Select(code => new NameValue<string> { Name = code, Value = code }).ToList();
 
-        public Task<List<string>> GetUserRevenuesAsync(UpdateuUserAssignedRevenuesCommand request, CancellationToken cancellationtoken) =>
+        public Task<List<string>> GetUserRevenuesAsync(UpdateUserAssignedRevenuesCommand request, CancellationToken cancellationtoken) =>
             RevenueCodes(request.userId).ToListAsync(cancellationtoken);
 
         private IQueryable<string> RevenueCodes(long userId) =>
@@ -305,9 +305,9 @@ namespace Infrastructure.PaymentNormalization.Persistence
             PaymentsPaidWithin(startDate, endDate).Where(payment => payment.NormalisedBy != null
                 && !_context.PeriodicNormalizationRequests.Any(periodic => periodic.PaymentRefNumber == payment.PaymentRefNumber && periodic.IsDeleted != true));
 
-        public Task<List<CollectionReportModelDto>> GetPaymentNormalizationWithoutPeriodAsync(string _merchantCode, string _revenueCode, string startDate, string endDate) =>
+        public Task<List<CollectionReportModelDto>> GetPaymentNormalizationWithoutPeriodAsync(string merchantCode, string revenueCode, string startDate, string endDate) =>
             NormalisedPaymentsWithoutPeriod(startDate, endDate)
-                .Where(payment => (string.IsNullOrEmpty(_merchantCode) || payment.MerchantCode == _merchantCode) && (string.IsNullOrEmpty(_revenueCode) || payment.RevenueCode == _revenueCode))
+                .Where(payment => (string.IsNullOrEmpty(merchantCode) || payment.MerchantCode == merchantCode) && (string.IsNullOrEmpty(revenueCode) || payment.RevenueCode == revenueCode))
                 .Select(payment => new CollectionReportModelDto { PayerUtin = payment.PayerUtin, PayerName = payment.PayerName }).Distinct().ToListAsync();
 
         public Task<List<CollectionReportModelDto>> GetPaymentNormalizationWithoutPeriod(string startDate, string endDate) =>
@@ -316,8 +316,8 @@ namespace Infrastructure.PaymentNormalization.Persistence
         public Task<List<CollectionReport>> GetNormalizedpaymentByPayRefNoList(string payerUtin, string startDate, string endDate) =>
             NormalisedPaymentsWithoutPeriod(startDate, endDate).Where(payment => payment.PayerUtin == payerUtin).OrderBy(payment => payment.PaymentRefNumber).ToListAsync();
 
-        public async Task<List<CollectionReportDto>> GetNormalizedpaymentByPayRefNoListAsync(string payaUtin) =>
-            (await GetNormalizedpaymentByPayRefNoList(payaUtin, null, null)).Select(payment => new CollectionReportDto { PaymentRefNumber = payment.PaymentRefNumber, Amount = payment.Amount }).ToList();
+        public async Task<List<CollectionReportDto>> GetNormalizedpaymentByPayRefNoListAsync(string payerUtin) =>
+            (await GetNormalizedpaymentByPayRefNoList(payerUtin, null, null)).Select(payment => new CollectionReportDto { PaymentRefNumber = payment.PaymentRefNumber, Amount = payment.Amount }).ToList();
 
         public Task<List<CollectionReport>> GetSelectedPaymentDetailsList(string paymentRef) =>
             _context.CollectionReports.Where(payment => payment.PaymentRefNumber == paymentRef).ToListAsync();
@@ -519,7 +519,7 @@ namespace Infrastructure.PaymentNormalization.Persistence
             return new Response<List<RebateResponseModel>>(await rebates.ToListAsync());
         }
 
-        public Task<Response<List<RebateResponseModel>>> GetAllPendindRebateRequest() => GetAllRebateRequest(RebateStatusEnum.Pending);
+        public Task<Response<List<RebateResponseModel>>> GetAllPendingRebateRequest() => GetAllRebateRequest(RebateStatusEnum.Pending);
 
         public async Task<Response<RebateResponseModel>> GetRebateRequestById(long id)
         {

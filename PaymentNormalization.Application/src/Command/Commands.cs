@@ -49,7 +49,7 @@ namespace PaymentNormalization.Application.Command
     {
     }
 
-    public class UpdateuUserAssignedRevenuesCommand : UserIdCommand
+    public class UpdateUserAssignedRevenuesCommand : UserIdCommand
     {
     }
 }

@@ -8,10 +8,9 @@ using PaymentNormalization.Application.Command;
 namespace PaymentNormalization.Application.Handlers.CommandHandlers
 {
     /// <summary>
-    /// Handles UpdateuUserAssignedRevenuesCommand. The command type name is used exactly as
-    /// declared.
+    /// Handles UpdateUserAssignedRevenuesCommand.
     /// </summary>
-    public class UpdateUserAssignedRevenuesCommandHandler : IHandlerWrapper<UpdateuUserAssignedRevenuesCommand, IMiLibResponseStatusDto>
+    public class UpdateUserAssignedRevenuesCommandHandler : IHandlerWrapper<UpdateUserAssignedRevenuesCommand, IMiLibResponseStatusDto>
     {
         private readonly IEntityManager _entityManager;
         public UpdateUserAssignedRevenuesCommandHandler(IEntityManager entityManager)
@@ -19,7 +18,7 @@ namespace PaymentNormalization.Application.Handlers.CommandHandlers
             _entityManager = entityManager;
         }
 
-        public async Task<Response<IMiLibResponseStatusDto>> Handle(UpdateuUserAssignedRevenuesCommand request, CancellationToken cancellationToken)
+        public async Task<Response<IMiLibResponseStatusDto>> Handle(UpdateUserAssignedRevenuesCommand request, CancellationToken cancellationToken)
         {
             // The manager call gets the whole command and its token. Its result is not read.
             await _entityManager.GetUserRevenuesAsync(request, cancellationToken);

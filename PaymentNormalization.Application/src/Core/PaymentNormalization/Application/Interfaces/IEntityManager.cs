@@ -30,7 +30,7 @@ namespace Core.PaymentNormalization.Application.Interfaces
         Task<Response<string>> PostNormalizationRecordAsync(NormalizationRecordCommand request, CancellationToken cancellationtoken);
         Task<ResponseStatusEntity> PostToDeActivateUserAsync(UpdateDeactiveUserCommand request, CancellationToken cancellationtoken);
         Task<ResponseStatusEntity> PostToActivateUserAsync(UpdateActivateUserCommand request, CancellationToken cancellationtoken);
-        Task<List<string>> GetUserRevenuesAsync(UpdateuUserAssignedRevenuesCommand request, CancellationToken cancellationtoken);
+        Task<List<string>> GetUserRevenuesAsync(UpdateUserAssignedRevenuesCommand request, CancellationToken cancellationtoken);
         Task<Response<SummaryReportDto>> GetHomeAsync(GetHomeQuery request, CancellationToken cancellation);
         /// <summary>
         /// Returns a non-generic IQueryable, so callers cannot rely on an element type and must
@@ -44,9 +44,9 @@ namespace Core.PaymentNormalization.Application.Interfaces
         /// <summary>
         /// Dates are passed as strings, so their format must match what the implementation parses.
         /// </summary>
-        Task<List<CollectionReportModelDto>> GetPaymentNormalizationWithoutPeriodAsync(string _merchantCode, string _revenueCode, string startDate, string endDate);
+        Task<List<CollectionReportModelDto>> GetPaymentNormalizationWithoutPeriodAsync(string merchantCode, string revenueCode, string startDate, string endDate);
         Task<List<UnNormalizedPaymentReportDto>> GetUnNormalizedPaymentWithDateAsync(string startDate, string endDate);
-        Task<List<CollectionReportDto>> GetNormalizedpaymentByPayRefNoListAsync(string payaUtin);
+        Task<List<CollectionReportDto>> GetNormalizedpaymentByPayRefNoListAsync(string payerUtin);
         Task<List<Datum>> GetTaxAgentListAsync();
         Task<List<CollectionReport>> GetSelectedPaymentDetailsListAsync(string payRef);
         /// <summary>
@@ -96,7 +96,7 @@ namespace Core.PaymentNormalization.Application.Interfaces
         /// passed through this same parameter.
         /// </summary>
         Task<Response<List<RebateResponseModel>>> GetAllRebateRequest(RebateStatusEnum status);
-        Task<Response<List<RebateResponseModel>>> GetAllPendindRebateRequest();
+        Task<Response<List<RebateResponseModel>>> GetAllPendingRebateRequest();
         Task<Response<RebateResponseModel>> GetRebateRequestById(long id);
         Task<Response<List<RebateRequestDocument>>> GetRebateRequestDocumentsByRebateId(long id);
         Task<Response<string>> ApproveDefaulterRebate(long id, bool isApproved);

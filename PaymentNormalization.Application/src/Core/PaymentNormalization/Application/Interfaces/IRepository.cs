@@ -13,7 +13,7 @@ namespace Core.PaymentNormalization.Application.Interfaces
 
         Task<IReadOnlyList<TEntity>> GetAllAsync(CancellationToken cancellationToken);
 
-        Task<IReadOnlyList<TEntity>> GetPagedReponseAsync(int pageNumber, int pageSize, CancellationToken cancellationToken);
+        Task<IReadOnlyList<TEntity>> GetPagedResponseAsync(int pageNumber, int pageSize, CancellationToken cancellationToken);
 
         Task<TEntity> AddAsync(TEntity entity, CancellationToken cancellationToken);
 
