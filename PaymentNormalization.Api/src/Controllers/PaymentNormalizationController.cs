@@ -28,8 +28,8 @@ namespace PaymentNormalization.Api.Controllers
 
         [HttpGet("get-User-revenue")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> getuserrevenue(long userid)
         {
@@ -40,42 +40,40 @@ namespace PaymentNormalization.Api.Controllers
 
         [HttpGet("Get_Normalized_Report_Payments")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> GetNormalizedPaymentsReport(DataSourceLoadOptions loadOptions, string startDate, string endDate, string payerTypeValue, string approvalStatusValue)
         {
             var paymentLists = await _entityManager.GetNormalizedPaymentsReport(startDate, endDate, payerTypeValue, approvalStatusValue);
-            var dataLists = paymentLists;
-            if (dataLists != null)
+            if (paymentLists != null)
             {
                 loadOptions.PrimaryKey = new[] { "PayerUtin" };
             }
-            var result = DataSourceLoader.Load(dataLists.AsQueryable(), loadOptions);
+            var result = DataSourceLoader.Load(paymentLists.AsQueryable(), loadOptions);
             return Ok(result);
         }
 
         [HttpGet("Get_PayerPeriodic_Normalization_List")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> GetPayerPeriodicNormalizationList(DataSourceLoadOptions loadOptions)
         {
             var paymentLists = await _entityManager.GetPayerPeriodicNormalizationLists();
-            var dataLists = paymentLists;
-            if (dataLists != null)
+            if (paymentLists != null)
             {
                 loadOptions.PrimaryKey = new[] { "PayerUtin" };
             }
-            var result = DataSourceLoader.Load(dataLists.AsQueryable(), loadOptions);
+            var result = DataSourceLoader.Load(paymentLists.AsQueryable(), loadOptions);
             return Ok(result);
         }
 
         [HttpGet("Process_Periodic_Denormalization")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> processPeriodicDenormalizationTransaction(long periodicNormId)
         {
@@ -86,77 +84,73 @@ namespace PaymentNormalization.Api.Controllers
 
         [HttpGet("Get_Periodic_Normalized_Payments")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> GetPeriodicNormalizationRequestsList(DataSourceLoadOptions loadOptions, string startDate, string endDate)
         {
             var paymentLists = await _entityManager.GetPeriodicNormalizationRequestsList(startDate, endDate);
-            var dataLists = paymentLists;
-            if (dataLists != null)
+            if (paymentLists != null)
             {
                 loadOptions.PrimaryKey = new[] { "PayerUtin" };
             }
-            var result = DataSourceLoader.Load(dataLists.AsQueryable(), loadOptions);
+            var result = DataSourceLoader.Load(paymentLists.AsQueryable(), loadOptions);
             return Ok(result);
         }
 
         [HttpGet("Get_Payer_Periodic_Normalized_Report")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> GetPayerPeriodicNormalizedReport(DataSourceLoadOptions loadOptions, string startDate, string endDate, string payerUtin)
         {
             var paymentLists = await _entityManager.GetPayerPeriodicNormalizedReport(startDate, endDate, payerUtin);
-            var dataLists = paymentLists;
-            if (dataLists != null)
+            if (paymentLists != null)
             {
                 loadOptions.PrimaryKey = new[] { "PayerUtin" };
             }
-            var result = DataSourceLoader.Load(dataLists, loadOptions);
+            var result = DataSourceLoader.Load(paymentLists, loadOptions);
             return Ok(result);
         }
         [HttpGet("Get_Periodic_Normalized_Details_Payments")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> GetPeriodicNormalizationRequestDetailsList(DataSourceLoadOptions loadOptions, string periodId)
         {
             var paymentLists = await _entityManager.GetPeriodicNormalizationRequestDetailsLists(periodId);
-            var dataLists = paymentLists;
-            if (dataLists != null)
+            if (paymentLists != null)
             {
                 loadOptions.PrimaryKey = new[] { "PayerUtin" };
             }
-            var result = DataSourceLoader.Load(dataLists, loadOptions);
+            var result = DataSourceLoader.Load(paymentLists, loadOptions);
             return Ok(result);
         }
 
         [HttpGet("Get_UnNormalized_Payments")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> UnNormalizedpaymentLists(DataSourceLoadOptions loadOptions, string startDate, string endDate)
         {
 
             var paymentLists = await _entityManager.GetUnNormalizedPaymentWithDateAsync(startDate, endDate);
-            var dataLists = paymentLists;
-            if (dataLists != null)
+            if (paymentLists != null)
             {
                 loadOptions.PrimaryKey = new[] { "PaymentRefNumber" };
             }
-            var result = DataSourceLoader.Load(dataLists, loadOptions);
+            var result = DataSourceLoader.Load(paymentLists, loadOptions);
             return Ok(result);
         }
 
 
         [HttpGet("Get-Payer-Types")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> getpayertypes(DataSourceLoadOptions loadOptions)
         {
@@ -172,8 +166,8 @@ namespace PaymentNormalization.Api.Controllers
 
         [HttpGet("get-User-Service-Info-Object")]
         [ProducesResponseType(StatusCodes.Status200OK)]
-        [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-        [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         [ProducesDefaultResponseType]
         public async Task<IActionResult> getuserserviceinfoobject(string Username)
         {
@@ -183,8 +177,8 @@ namespace PaymentNormalization.Api.Controllers
 
          [HttpPost("payment")]
          [ProducesResponseType(StatusCodes.Status200OK)]
-         [ProducesResponseType((int)StatusCodes.Status400BadRequest)]
-         [ProducesResponseType((int)StatusCodes.Status500InternalServerError)]
+         [ProducesResponseType(StatusCodes.Status400BadRequest)]
+         [ProducesResponseType(StatusCodes.Status500InternalServerError)]
          [ProducesDefaultResponseType]
         public async Task<IActionResult> PostPaymentNormalisationAsync([FromBody] Application.Dtos.NormPaymentRequestDto request, CancellationToken cancellationToken)
         {
@@ -350,9 +344,8 @@ namespace PaymentNormalization.Api.Controllers
             string permittedStartDate = string.IsNullOrWhiteSpace(startDate) ? DateTime.Now.ToShortDateString() : startDate;
             string permittedEndDate = string.IsNullOrWhiteSpace(endDate) ? DateTime.Now.ToShortDateString() : endDate;
             var paymentLists = await _entityManager.GetPaymentNormalizationWithoutPeriod(permittedStartDate, permittedEndDate);
-            var dataLists = paymentLists;
             loadOptions.PrimaryKey = new[] { "PayerUtin" };
-            var result = DataSourceLoader.Load(dataLists, loadOptions);
+            var result = DataSourceLoader.Load(paymentLists, loadOptions);
             return Ok(result);
         }
 
@@ -363,12 +356,10 @@ namespace PaymentNormalization.Api.Controllers
             {
                 return BadRequest("Payer Utin can not be empty");
             }
-            var CollectionReports = new List<PaymentNormalization.Application.Dtos.CollectionReport>();
             var paymentLists = await _entityManager.GetNormalizedpaymentByPayRefNoList(payaUtin, startDate, endDate);
-            CollectionReports = paymentLists;
             loadOptions.PrimaryKey = new[] { "PaymentRefNumber" };
 
-            var result = DataSourceLoader.Load(CollectionReports, loadOptions);
+            var result = DataSourceLoader.Load(paymentLists, loadOptions);
             return Ok(result);
         }
 
@@ -380,12 +371,10 @@ namespace PaymentNormalization.Api.Controllers
                 return BadRequest("Payment reference number can not be empty");
             }
 
-            var CollectionReports = new List<PaymentNormalization.Application.Dtos.CollectionReport>();
             var paymentLists = await _entityManager.GetSelectedPaymentDetailsList(payRef);
-            CollectionReports = paymentLists;
             loadOptions.PrimaryKey = new[] { "PaymentRefNumber" };
 
-            var result = DataSourceLoader.Load(CollectionReports, loadOptions);
+            var result = DataSourceLoader.Load(paymentLists, loadOptions);
             return Ok(result);
         }
 
@@ -412,7 +401,7 @@ namespace PaymentNormalization.Api.Controllers
 
 
         [HttpGet("payment/approve")]
-        [ProducesResponseType(typeof(List<Application.Dtos.NormalisationRequestDto>), 200)]
+        [ProducesResponseType(typeof(List<Application.Dtos.NormalisationRequestDto>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetNormalisationRequestForApproval(DataSourceLoadOptions loadOptions)
         {
 
@@ -425,7 +414,7 @@ namespace PaymentNormalization.Api.Controllers
 
 
         [HttpGet("payment/getApproveDA")]
-        [ProducesResponseType(typeof(List<Application.Dtos.NormalisationRequestDto>), 200)]
+        [ProducesResponseType(typeof(List<Application.Dtos.NormalisationRequestDto>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetNormalisationRequestForApprovalForDAPayers(DataSourceLoadOptions loadOptions)
         {
             loadOptions.PrimaryKey = new[] { "NormalisationRequestId" };
@@ -435,7 +424,7 @@ namespace PaymentNormalization.Api.Controllers
         }
 
         [HttpGet("payment/approveAG")]
-        [ProducesResponseType(typeof(List<Application.Dtos.NormalisationRequestDto>), 200)]
+        [ProducesResponseType(typeof(List<Application.Dtos.NormalisationRequestDto>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetNormalisationRequestForApprovalForAgentPayers(DataSourceLoadOptions loadOptions)
         {
             loadOptions.PrimaryKey = new[] { "NormalisationRequestId" };

@@ -63,12 +63,9 @@ namespace Core.PaymentNormalization.Application.Interfaces
         List<NameValue<string>> GetUserRevenues(long userId);
         Task<Response<string>> ComputeDefaultersList();
         UserSettings GetUserSettings(string username);
-        /// <summary>
-        /// The explicit public modifier is redundant here; interface members are public by default.
-        /// </summary>
-        public List<NameValue<int>> GetPayerTypes();
+        List<NameValue<int>> GetPayerTypes();
         Task<List<PayerNormalizedRequestStatusDto>> GetNormalizedPaymentsReport(string startDate, string endDate, string payerTypeValue, string approvalStatusValue);
-        public Task<List<CollectionReportModelDto>> GetPayerPeriodicNormalizationList(string startDate, string endDate);
+        Task<List<CollectionReportModelDto>> GetPayerPeriodicNormalizationList(string startDate, string endDate);
         Task<List<PayerPeriodicNormalizedReportDto>> GetPayerPeriodicNormalizedReport(string startDate, string endDate, string payerUtin);
         Task<List<PeriodicNormalizationRequestsDto>> GetPeriodicNormalizationRequestsList(string startDate, string endDate);
         Task<List<PeriodicNormalizationRequestDetailsDto>> GetPeriodicNormalizationRequestDetailsLists(string periodId);

@@ -1,6 +1,5 @@
 namespace Core.PaymentNormalization.Application.Interfaces
 {
-    // IRepository.cs
     public interface IRepository<TEntity> where TEntity : class
     {
         /// <summary>
